@@ -66,7 +66,7 @@ namespace CEActSort
             }
             else
             { 
-                int maxDepth = listAssignedAll.Min(p => p.Level);
+                int maxDepth = docProcess.CurrentExportDocumentsAll.Select(p => p.Level).DefaultIfEmpty(int.MaxValue).Min();
                 if (maxDepth <= settings.ParentLevel)
                 {
                     throw new Exception($"Parent sort level ({settings.ParentLevel}) is invalid for this batch. Max allowed parent depth is {maxDepth-1}");
