@@ -28,30 +28,30 @@ namespace CEActSort.Settings
 
         public override XmlElement SaveToXml(XmlDocument xml)
         {
-            XmlElement xeEnable = xml.CreateElement(this.GetType().FullName);
-            xeEnable = SaveBaseToXml(xml, xeEnable);
+            XmlElement xeMain = xml.CreateElement(this.GetType().FullName);
+            xeMain = SaveBaseToXml(xml, xeMain);
 
-            //save actions
+            //save fields
             XmlNode xmlFields = xml.CreateElement("Fields");
-            xeEnable.AppendChild(xmlFields);
-            foreach (var pattern in Fields)
+            xeMain.AppendChild(xmlFields);
+            foreach (var sortField in Fields)
             {
-                xmlFields.AppendChild(pattern.SaveToXml(xml));
+                xmlFields.AppendChild(sortField.SaveToXml(xml));
             }
 
             var xeSetting = xml.CreateElement("UnsortedLocation");
             xeSetting.InnerText = ((int)UnsortedLocation).ToString();
-            xeEnable.AppendChild(xeSetting);
+            xeMain.AppendChild(xeSetting);
 
             xeSetting = xml.CreateElement("ParentLevel");
             xeSetting.InnerText = ParentLevel.ToString();
-            xeEnable.AppendChild(xeSetting);
+            xeMain.AppendChild(xeSetting);
 
             xeSetting = xml.CreateElement("SortInDirectParent");
             xeSetting.InnerText = SortInDirectParent.ToString();
-            xeEnable.AppendChild(xeSetting);
+            xeMain.AppendChild(xeSetting);
 
-            return xeEnable;
+            return xeMain;
         }
 
         public override ISettingsObject LoadFromXml(XmlNode xnMain, bool optional)
