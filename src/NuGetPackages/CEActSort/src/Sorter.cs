@@ -201,7 +201,7 @@ namespace CEActSort
             {
                 var progress = new Progress<object>();
                 
-                //set up a document with the khow value as extraction result, to be fed to the formatter.
+                //set up a document with the sort value as extraction result, to be fed to the formatter.
                 var extr = new CEActExtraction.Settings.ExtractionResult()
                 {
                     Value = value

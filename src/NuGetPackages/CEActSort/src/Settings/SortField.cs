@@ -117,8 +117,6 @@ namespace CEActSort.Settings
             xeSetting.InnerText = ((int)SortType).ToString();
             xeMain.AppendChild(xeSetting);            
 
-            SortTypeObject?.SaveToXml(xml);
-
             xeSetting = xml.CreateElement("FormatterId");
             xeSetting.InnerText = FormatterId.ToString();
             xeMain.AppendChild(xeSetting);

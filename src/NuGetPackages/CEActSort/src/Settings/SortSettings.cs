@@ -79,7 +79,7 @@ namespace CEActSort.Settings
 
             foreach(var f in Fields)
             {
-                result.AddRange(f.Validate(null)); ;
+                result.AddRange(f.Validate(null));
             }
 
             return result;
